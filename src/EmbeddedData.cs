@@ -2727,13 +2727,13 @@ namespace PeakBadgeHandbook
     ""achievementType"": ""FirstAidBadge"",
     ""kind"": ""runbased"",
     ""statType"": ""FriendsHealedAmount"",
-    ""requiredValue"": 20
+    ""requiredValue"": 100
   },
   {
     ""achievementType"": ""JesterBadge"",
     ""kind"": ""runbased"",
     ""statType"": ""ClownLuggageOpened"",
-    ""requiredValue"": 2
+    ""requiredValue"": 3
   },
   {
     ""achievementType"": ""ArcheryBadge"",

@@ -1,4 +1,5 @@
 using System.Text.Json;
+using System.Text.RegularExpressions;
 
 namespace PeakBadgeHandbook.Tests;
 
@@ -64,12 +65,17 @@ public class EmbeddedDataTests
     public void Thresholds_UseTheirKindsAndGotBadgeFlagsAsDocumented()
     {
         var thresholds = Thresholds();
+        var descriptions = Badges().ToDictionary(b => Text(b, "achievementType"), b => Text(b, "description"));
         foreach (var t in thresholds)
         {
             string type = Text(t, "achievementType"), kind = Text(t, "kind");
             Assert.Contains(kind, new[] { "runbased", "steamstat" });
             if (kind != "steamstat")
+            {
+                // A run-based target is the count its badge description asks for.
+                Assert.Equal(Regex.Match(descriptions[type], @"\d+").Value, Text(t, "requiredValue"));
                 continue;
+            }
             var (stat, value) = type == "CalciumIntakeBadge"
                 ? ("DamageBlockedByMilk", 100)
                 : ("GotBadge_" + type.Substring(0, type.Length - "Badge".Length), 1);
